@@ -96,6 +96,7 @@ namespace WPFExcelReport.Tests
             Assert.Equal(150m, drWASTAMM["WAFBRTL"]);
             Assert.Equal(15m, drWASTAMM["WAFFDDIK"]);
             Assert.Equal(1.5m, drWASTAMM["WARSTDLG"]);
+            Assert.Equal(System.DBNull.Value, LoadGreigeAndFinish("A1002", "RED       ", "RED       ").Tables["WASTAMM"].Rows[0]["WARWBRT"]);
             SetX = Build<FinishMasterData>().BuildFinishMasterData(SetX, KeyRow("WAFART,WAFVAR,WAFZUSATZ", "A1001", "01", "F01       "));
             Assert.Equal(new[] { "F01       " }, Column(SetX.Tables["WAFINISH"], "WAFZUSATZ"));
         }
