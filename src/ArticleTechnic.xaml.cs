@@ -222,7 +222,6 @@ namespace WPFExcelReport
                 dicParamater["ArticleFin"] = Finish;
 
 
-                string Articles = ArticleNum + ArticleVar + Color;
                 SetX = m_GM.LoadTableStructure(SetX);
                 DataRow dr = SetX.Tables["WAFARBEN"].Clone().Rows.Add();
                 dr["WAFART"] = ArticleNum;
