@@ -390,68 +390,63 @@ namespace WPFExcelReport
                 // Each Pattern row records which table to read (PatternTable), which column holds
                 // the key (PatternKeyName), the key value itself, and a type label.
                 // BuildPatternMasterData later resolves each row.
-                foreach (Object o in SetX.Tables["BSSATZ"].Rows)
+                foreach (DataRow drBSSATZ in SetX.Tables["BSSATZ"].Rows)
                 {
-                    dr = (DataRow)o;
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTSAER";
                     drPattern["PatternType"] = "WarpPattern";
                     drPattern["PatternKeyName"] = "WTBSRFNR";
-                    drPattern["PatternKey"] = dr["BSSRFNR"].ToString().Trim();
+                    drPattern["PatternKey"] = drBSSATZ["BSSRFNR"].ToString().Trim();
                 }
                 textBox1.Text = "已读经纱排花信息";
                 // Every warp row gives two rows, one for the left selvage and one for the right
                 // selvage, both read from WTLEIST.
-                foreach (Object o in SetX.Tables["WASTKE"].Rows)
+                foreach (DataRow drWASTKE in SetX.Tables["WASTKE"].Rows)
                 {
-                    dr = (DataRow)o;
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTLEIST";
                     drPattern["PatternType"] = "SelvageLeftPattern";
                     drPattern["PatternKeyName"] = "WTLLEIST";
-                    drPattern["PatternKey"] = dr["WAKLLEIST"].ToString().Trim();
+                    drPattern["PatternKey"] = drWASTKE["WAKLLEIST"].ToString().Trim();
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTLEIST";
                     drPattern["PatternType"] = "SelvageRightPattern";
                     drPattern["PatternKeyName"] = "WTLLEIST";
-                    drPattern["PatternKey"] = dr["WAKRLEIST"].ToString().Trim();
+                    drPattern["PatternKey"] = drWASTKE["WAKRLEIST"].ToString().Trim();
                 }
                 textBox1.Text = "已布边轴信息";
                 // Every article row gives two lookups, the weave repeat from SDDAT and the denting
                 // from WTEINZ.
-                foreach (Object o in SetX.Tables["WASTAMM"].Rows)
+                foreach (DataRow drWASTAMM in SetX.Tables["WASTAMM"].Rows)
                 {
-                    dr = (DataRow)o;
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "SDDAT";
                     drPattern["PatternType"] = "WeaveRepeat";
                     drPattern["PatternKeyName"] = "SDKEY";
-                    drPattern["PatternKey"] = dr["WABIND"].ToString().Trim();
+                    drPattern["PatternKey"] = drWASTAMM["WABIND"].ToString().Trim();
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTEINZ";
                     drPattern["PatternType"] = "Denting";
                     drPattern["PatternKeyName"] = "WTEEINZNR";
-                    drPattern["PatternKey"] = dr["WAEINZNR"].ToString().Trim();
+                    drPattern["PatternKey"] = drWASTAMM["WAEINZNR"].ToString().Trim();
                 }
                 textBox1.Text = "已读取穿综插筘信息";
-                foreach (Object o in SetX.Tables["WTGEW"].Rows)
+                foreach (DataRow drWTGEW in SetX.Tables["WTGEW"].Rows)
                 {
-                    dr = (DataRow)o;
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTSCHUSS";
                     drPattern["PatternType"] = "WeftPattern";
                     drPattern["PatternKeyName"] = "WTSSFLGNR";
-                    drPattern["PatternKey"] = dr["WTGSFLG"].ToString().Trim();
+                    drPattern["PatternKey"] = drWTGEW["WTGSFLG"].ToString().Trim();
                 }
                 textBox1.Text = "已读取纬向排花信息";
-                foreach (object o in SetX.Tables["WASTPASS"].Rows)
+                foreach (DataRow drWASTPASS in SetX.Tables["WASTPASS"].Rows)
                 {
-                    dr = (DataRow)o;
                     drPattern = dtPattern.Rows.Add();
                     drPattern["PatternTable"] = "WTPASS";
                     drPattern["PatternType"] = "DraftingNumber";
                     drPattern["PatternKeyName"] = "WTPPASSNR";
-                    drPattern["PatternKey"] = dr["WSPPASS"].ToString().Trim();
+                    drPattern["PatternKey"] = drWASTPASS["WSPPASS"].ToString().Trim();
                 }
                 textBox1.Text = "已读穿综信息";
                 // Runs after every pattern source has been added. One build call is made per
